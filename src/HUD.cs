@@ -1,8 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
 using DG.Tweening;
-using UnityEngine.SceneManagement;
-using ParadoxNotion.Design;
 
 /// <summary>
 /// Health readout plus floating damage numbers parented to this transform.

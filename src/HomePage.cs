@@ -1,11 +1,9 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using UnityEngine.SceneManagement;
 using UnityEngine.U2D;
 using UnityEngine.UI;
 using TMPro;
-using DoozyUI;
 using UnityEngine.Events;
 using DG.Tweening;
 using Sirenix.OdinInspector;

@@ -1,9 +1,7 @@
 using UnityEngine;
-using UnityEngine.SceneManagement;
 using UnityEngine.U2D;
 using UnityEngine.UI;
 using DG.Tweening;
-using DoozyUI;
 using UnityEngine.Events;
 
 public class InGamePage : BaseUI

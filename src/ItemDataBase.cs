@@ -1,4 +1,3 @@
-using UnityEditor;
 using UnityEngine;
 using Sirenix.OdinInspector;
 using UnityEngine.U2D;

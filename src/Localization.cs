@@ -34,7 +34,7 @@ public class Localization : Singleton<Localization>
     /// </summary>
     public void Init()
     {
-        if (language == Language.EN)
+        if (language == Language.English)
         {
             Llevel = "LEVEL";
             LUnlockNeed = "NEED";

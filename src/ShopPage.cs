@@ -4,9 +4,6 @@ using UnityEngine.UI;
 using TMPro;
 using DG.Tweening;
 using System.Linq;
-using DoozyUI;
-using RenderHeads.Media.AVProVideo;
-using Sirenix.Serialization;
 
 /// <summary>
 /// Two-page item shop with 9 slots per page. An item id maps to slot id - currentPage*9.

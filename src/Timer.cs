@@ -107,7 +107,7 @@ public class Timer : Singleton<Timer>
         else
         {            
             Debug.Log("----进入游戏   :");
-            if(Localization.Instance.language == E_Language.EN)
+            if(Localization.Instance.language == Language.English)
             {
                 // For English, server time and the share check are skipped, and enterAppTime is
                 // not updated.

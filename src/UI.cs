@@ -41,7 +41,7 @@ public class UI : Singleton<UI>
     {
         // Only non-English builds show the logo, and the video countdown and banner rotation start
         // only after it; English returns before starting either.
-        if(Singleton<Localization>.Instance.language==Localization.Language.English) return;
+        if(Singleton<Localization>.Instance.language==Language.English) return;
         StartCoroutine(ShowLogo());
     }
 
@@ -152,7 +152,7 @@ public class UI : Singleton<UI>
                 homePage.Refresh(e.CurrentAmount, e.MaxAmount);
                 break;
             case "E_WinPageEndCollectCoin":
-                if (Singleton<Localization>.Instance.language == Localization.Language.English)
+                if (Singleton<Localization>.Instance.language == Language.English)
                 {
                     // English interstitials start after level 5 and come every third level: 6, 9,
                     // 12 and so on.

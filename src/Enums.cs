@@ -1,0 +1,47 @@
+public enum Direction
+{
+    Up,
+    Down,
+    Left,
+    Right
+}
+
+public enum LevelMode
+{
+    Normal,
+    Gold
+}
+
+public enum CameraScaling
+{
+    Min,
+    Medium,
+    Max
+}
+
+// Which page a free video pays to.
+public enum FreeAdName
+{
+    Win,
+    Shop,
+    Gameing
+}
+
+public enum CheckerType
+{
+    ViewChecker,
+    AttackChecker
+}
+
+public enum EMLoginState
+{
+    opengame,
+    exitgame
+}
+
+// English first: pages test (int)language == 0 for the English branch.
+public enum Language
+{
+    English,
+    Chinese
+}
