@@ -198,6 +198,7 @@ public class LevelManager : Singleton<LevelManager>
 			};
 
 			UI.Instance.EventHandler("E_UpdateLevel", args);
+			UI.Instance.EventHandler("E_UpdateProgress", args);
 			UI.Instance.EventHandler("E_OnInGamePage", null);
 
 		}
@@ -209,6 +210,7 @@ public class LevelManager : Singleton<LevelManager>
 			EvtArgs args = new EvtArgs();
 			args.CurrentItems = currentItems;
 			args.TotalItems = totalItems;
+			UI.Instance.EventHandler("E_UpdateProgress", args);
 
 			// Equality fires LevelClear once. Later calls push the count past the total.
 			if (currentItems == totalItems)

@@ -27,6 +27,8 @@ public class PreparePage : BaseUI
     public void Show()
     {
         this.FadeInCanvasGroup(0.3f);
+        // Arms PlayerMove again, so the first move of this level hides the page.
+        Singleton<Player>.Instance.MoveCounter = 0;
 
         this.CheckPip();
         btn_shop.gameObject.SetActive(true);
