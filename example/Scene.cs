@@ -254,6 +254,7 @@ public static class Scene
         Label(t, "ads/text", "FREE 100");
         shop.btn_ad = Btn(t, "btn_ad", shop.OnVideoAD).gameObject;
         Label(t, "btn_ad/text", "免费金币");
+        Hide(t, "btn_ad");
         shop.gameObject.SetActive(false);
 
         HomePage homePage = ui.homePage = Page<HomePage>(c);

@@ -203,18 +203,19 @@ public class ShopPage : BaseUI
             }
         }
         
+        // The remaining item ids of the current page's slots.
         List<int> remainingID = new List<int>();
         for (int i = 0; i < container.childCount; i++)
         {
-            if (items.ContainsKey(i))
+            if (items.ContainsKey(i + currentPage * 9))
             {
-                remainingID.Add(i);
+                remainingID.Add(i + currentPage * 9);
             }
         }
 
         // With one item left there is nothing to flash. Random.Range(int, int) excludes the max,
         // so Range(0, 0) gives index 0.
-        if(items.Count > 1){
+        if(remainingID.Count > 1){
             Flash(remainingID, 10);
         }else{
             Unlock(remainingID[UnityEngine.Random.Range(0, remainingID.Count - 1)]);
@@ -238,7 +239,7 @@ public class ShopPage : BaseUI
 
         int id2 = temp[UnityEngine.Random.Range(0, temp.Count)];
         currentID = id2;
-        slot_flash.transform.localPosition = slotList[id2].transform.localPosition;
+        slot_flash.transform.localPosition = slotList[GetSlotID(id2)].transform.localPosition;
 
         int flashTimes = _flashTimes;
  
