@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
+using System.Reflection;
 using System.Text;
 using TMPro;
 using UnityEngine;
@@ -157,13 +158,23 @@ public class Host
         }
         foreach (Component c in t.gameObject.GetComponents(typeof(Component)))
         {
-            var m = Engine.FindMethod(c.GetType(), method);
+            MethodInfo m = c.GetType().GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)
+                .Where(x => x.Name == method && x.GetParameters().Count(p => !p.HasDefaultValue) <= args.Length && x.GetParameters().Length >= args.Length)
+                .FirstOrDefault() ?? Engine.FindMethod(c.GetType(), method);
             if (m == null)
             {
                 continue;
             }
-            object[] values = m.GetParameters().Select((p, i) => Convert(args.ElementAtOrDefault(i), p.ParameterType)).ToArray();
-            Engine.Send(c, method, values);
+            object[] values = m.GetParameters()
+                .Select((p, i) => i < args.Length ? Convert(args[i], p.ParameterType) : p.DefaultValue).ToArray();
+            try
+            {
+                m.Invoke(c, values);
+            }
+            catch (TargetInvocationException e)
+            {
+                Debug.LogException(e.InnerException);
+            }
         }
     }
 
@@ -173,6 +184,11 @@ public class Host
         {
             Transform t = Find(word);
             return type == typeof(Transform) ? t : t.GetComponent(type);
+        }
+        if (type == typeof(Vector2) || type == typeof(Vector3))
+        {
+            float[] v = word.Split(',').Select(x => float.Parse(x, CultureInfo.InvariantCulture)).Concat(new float[3]).ToArray();
+            return type == typeof(Vector2) ? new Vector2(v[0], v[1]) : (object)new Vector3(v[0], v[1], v[2]);
         }
         if (type.IsEnum)
         {

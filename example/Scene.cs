@@ -77,6 +77,7 @@ public static class Scene
         cam.tag = "MainCamera";
         cam.transform.position = new Vector3(0, 0, -20);
         cam.GetComponent<Camera>().fieldOfView = 56;
+        Add<Renderer>(cam.transform, "bg").gameObject.AddComponent<ScrollingUV>();
 
         GameObject game = Root("Game", typeof(EventManager), typeof(Sound), typeof(VFXManager));
         return game;
@@ -147,7 +148,10 @@ public static class Scene
         for (int i = 0; i < 9; i++)
         {
             Add<Camera>(itemCamera.transform, "Cameras/cam" + i);
-            Add<MeshFilter>(itemCamera.transform, "Cameras/cam" + i + "/Container/item");
+            SelfRotation spin = Add<SelfRotation>(itemCamera.transform, "Cameras/cam" + i + "/Container/item");
+            spin.gameObject.AddComponent<MeshFilter>();
+            spin.rotate = new Vector3(0, 1, 0);
+            spin.speed = 30;
         }
         Hide(itemCamera.transform, "Cameras");
 

@@ -174,8 +174,8 @@ public class PromoGridManager : Singleton<PromoGridManager>
 	}
 
 	/// <summary>
-	/// Collects cells from (r,c) in dir until the next cell is a block. GetGrid returns null off
-	/// the board, so a block must lie before the edge.
+	/// Collects cells from (r,c) in dir until the next cell is a block or off the board, where
+	/// GetGrid returns null.
 	/// </summary>
 	public List<Grid> GetMovableGrids(Direction dir,int r,
 	int c)
@@ -184,28 +184,28 @@ public class PromoGridManager : Singleton<PromoGridManager>
 		switch (dir)
 		{
 			case Direction.Up :
-				while(!GetGrid(r - 1,c).IsBlock)
+				while(GetGrid(r - 1,c) != null && !GetGrid(r - 1,c).IsBlock)
 				{
 					list.Add(GetGrid(r - 1 , c));
 					r --;
 				}
 				return list;
 			case Direction.Down :
-				while(!GetGrid(r + 1,c).IsBlock)
+				while(GetGrid(r + 1,c) != null && !GetGrid(r + 1,c).IsBlock)
 				{
 					list.Add(GetGrid(r + 1 , c));
 					r ++;
 				}
 				return list;
 			case Direction.Left :
-				while(!GetGrid(r ,c - 1).IsBlock)
+				while(GetGrid(r ,c - 1) != null && !GetGrid(r ,c - 1).IsBlock)
 				{
 					list.Add(GetGrid(r  , c - 1));
 					c --;
 				}
 				return list;
 			case Direction.Right:
-				while(!GetGrid(r , c + 1).IsBlock)
+				while(GetGrid(r , c + 1) != null && !GetGrid(r , c + 1).IsBlock)
 				{
 					list.Add(GetGrid(r  , c + 1));
 					c ++;

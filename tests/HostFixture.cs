@@ -27,6 +27,12 @@ public abstract class HostTest : IDisposable
         return Host;
     }
 
+    protected void Save(string json)
+    {
+        Directory.CreateDirectory(SaveDir);
+        File.WriteAllText(Path.Combine(SaveDir, "SaveFile.es3"), json);
+    }
+
     protected void Run(params string[] lines)
     {
         foreach (string line in lines)

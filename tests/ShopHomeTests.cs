@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
@@ -8,12 +7,6 @@ using Xunit;
 // Jobs 4 to 8 in English: shop, home, pause menu, saves and ads, and the rules they rest on.
 public class ShopHomeTests : HostTest
 {
-    void Save(string json)
-    {
-        Directory.CreateDirectory(SaveDir);
-        File.WriteAllText(Path.Combine(SaveDir, "SaveFile.es3"), json);
-    }
-
     void Owned(int count, int coins, int level = 3)
     {
         string items = string.Join(",", Enumerable.Range(0, count).Select(i => "\"" + i + "\":\"item" + i + "\""));
