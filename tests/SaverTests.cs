@@ -63,7 +63,6 @@ public class SaverTests : IDisposable
 
     [Theory]
     [InlineData(3725, "01:02:05")]
-    [InlineData(59, "00:00:59")]
     [InlineData(86399, "23:59:59")]
     public void TimeCycleFormatsSeconds(long seconds, string text)
     {

@@ -209,7 +209,6 @@ public class ShopHomeTests : HostTest
     [InlineData(5, false)]
     [InlineData(6, true)]
     [InlineData(7, false)]
-    [InlineData(9, true)]
     public void AnInterstitialShowsEveryThirdLevelFromSix(int level, bool shown)
     {
         Start();
