@@ -97,6 +97,36 @@ public class ChineseTests : HostTest
     }
 
     [Fact]
+    public void TheSettingsAndAboutPanelsReachTheActivity()
+    {
+        WinLevelOne();
+        Run("click WinPage/Guonei/Popup/Mainboard/btn_close", "click WinPage/Guonei/Container/btn_setting",
+            "click WinPage/Guonei/PanelPause/Mainboard/btn_sound");
+        Assert.True(Called("SwitchAboutUs()"));
+        Assert.Equal(0, Sound.Instance.EffectVolume);
+        Assert.False(Saver.GetSoundState());
+        Run("click WinPage/Guonei/PanelPause/Mainboard/btn_aboutUs", "click WinPage/Guonei/PanelAboutUs/Mainboard/btn_qq");
+        Assert.True(Called("GetVersionName()"));
+        Assert.True(Called("SkipQQChat()"));
+        Run("click WinPage/Guonei/PanelAboutUs/Mainboard/btn_close", "click WinPage/Guonei/PanelPause/Mainboard/btn_close");
+        Assert.False(Shown("WinPage/Guonei/PanelPause"));
+    }
+
+    [Fact]
+    public void OnWebGLTheRateShareAndVideoButtonsStartHidden()
+    {
+        Start("--lang", "Chinese", "--platform", "WebGLPlayer");
+        Run("wait 1.5", "click StartPage/btn_start", "wait 1", "swipe right", "wait 3");
+        Assert.True(Shown("WinPage/Guonei/Container/btn_gift"));
+        Assert.False(Shown("WinPage/Guonei/Container/btn_rate"));
+        Assert.False(Shown("WinPage/Guonei/Container/btn_share"));
+        Assert.False(Shown("WinPage/btn_collect_ad"));
+        Assert.False(Shown("WinPage/Guonei/Container/btn_freeCion"));
+        Run("click WinPage/Guonei/Container/btn_setting");
+        Assert.False(Shown("WinPage/Guonei/PanelPause/Mainboard/btn_aboutUs"));
+    }
+
+    [Fact]
     public void TheShareRewardNeedsAClickALongAbsenceAndTheFirstShareOfTheDay()
     {
         WinLevelOne();

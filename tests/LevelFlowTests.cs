@@ -48,6 +48,21 @@ public class LevelFlowTests : HostTest
     }
 
     [Fact]
+    public void AGoldLevelPaysFiveCoinsAnItem()
+    {
+        Save("{\"Level\":5,\"FirstTime\":false}");
+        Start();
+        Run("click StartPage/btn_start", "wait 1");
+        Assert.True(Shown("InGamePage/vfx"));
+        Run("swipe down", "wait 0.3");
+        Assert.Equal("+5", Text("GlobalPage/FloatingNum(Clone)"));
+        Run("wait 1", "swipe left", "wait 1", "swipe right", "wait 3");
+        Assert.Equal("+ 20", Text("WinPage/Coins/text"));
+        Assert.Equal(20, Saver.GetCoin());
+        Assert.Null(Host.Find("GlobalPage/FloatingNum(Clone)"));
+    }
+
+    [Fact]
     public void MovableGridsStopBeforeAWallAndAtTheEdge()
     {
         Start();
