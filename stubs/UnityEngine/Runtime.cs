@@ -50,7 +50,6 @@ namespace UnityEngine
             delta = 0;
             unscaledDeltaTime = 0;
             timeScale = 1f;
-            frameCount = 0;
         }
     }
 
