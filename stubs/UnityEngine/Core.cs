@@ -272,9 +272,8 @@ namespace UnityEngine
     public sealed class Coroutine : YieldInstruction
     {
         internal MonoBehaviour owner;
-        internal readonly Stack<IEnumerator> stack = new Stack<IEnumerator>();
+        internal IEnumerator routine;
         internal double waitUntil;
-        internal Coroutine waitFor;
         internal int lastFrame;
         internal bool done;
     }
@@ -285,8 +284,6 @@ namespace UnityEngine
         internal bool started;
 
         public Coroutine StartCoroutine(IEnumerator routine) => Engine.StartCoroutine(this, routine);
-
-        public void StopAllCoroutines() => Engine.coroutines.RemoveAll(c => c.owner == this);
 
         public void Invoke(string methodName, float time) => Engine.AddInvoke(this, methodName, time, -1);
 
@@ -615,8 +612,7 @@ namespace UnityEngine
 
         internal static Coroutine StartCoroutine(MonoBehaviour owner, IEnumerator routine)
         {
-            var co = new Coroutine { owner = owner };
-            co.stack.Push(routine);
+            var co = new Coroutine { owner = owner, routine = routine };
             coroutines.Add(co);
             Step(co);
             return co;
@@ -625,45 +621,25 @@ namespace UnityEngine
         static void Step(Coroutine co)
         {
             co.lastFrame = Time.frameCount;
-            while (co.stack.Count > 0)
+            bool more;
+            try
             {
-                IEnumerator top = co.stack.Peek();
-                bool more;
-                try
-                {
-                    more = top.MoveNext();
-                }
-                catch (Exception e)
-                {
-                    Debug.LogException(e);
-                    more = false;
-                    co.stack.Clear();
-                }
-                if (!more)
-                {
-                    if (co.stack.Count > 0)
-                    {
-                        co.stack.Pop();
-                    }
-                    continue;
-                }
-                switch (top.Current)
-                {
-                    case WaitForSeconds w:
-                        co.waitUntil = Time.timeAsDouble + w.seconds;
-                        return;
-                    case IEnumerator nested:
-                        co.stack.Push(nested);
-                        continue;
-                    case Coroutine other:
-                        co.waitFor = other;
-                        return;
-                    default:
-                        return;
-                }
+                more = co.routine.MoveNext();
             }
-            co.done = true;
-            coroutines.Remove(co);
+            catch (Exception e)
+            {
+                Debug.LogException(e);
+                more = false;
+            }
+            if (!more)
+            {
+                co.done = true;
+                coroutines.Remove(co);
+            }
+            else if (co.routine.Current is WaitForSeconds w)
+            {
+                co.waitUntil = Time.timeAsDouble + w.seconds;
+            }
         }
 
         static void RunCoroutines()
@@ -679,12 +655,10 @@ namespace UnityEngine
                     coroutines.Remove(co);
                     continue;
                 }
-                if ((co.waitFor != null && !co.waitFor.done) || Time.timeAsDouble + 1e-4 < co.waitUntil)
+                if (Time.timeAsDouble + 1e-4 >= co.waitUntil)
                 {
-                    continue;
+                    Step(co);
                 }
-                co.waitFor = null;
-                Step(co);
             }
         }
 
