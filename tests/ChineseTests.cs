@@ -200,8 +200,10 @@ public class ChineseTests : HostTest
         File.WriteAllText(Path.Combine(SaveDir, "PlayerPrefs.json"), "{\"FixedUndateTime\":\"" + mark + "\",\"FirstShare\":1}");
         File.WriteAllText(Path.Combine(SaveDir, "SaveFile.es3"), "{\"HouseOpenCount\":3,\"GardenOpenCount\":2}");
         Start();
-        Assert.True(Timer.Instance.GameTime >= mark + 100);
+        long gameTime = Timer.Instance.GameTime;
+        Assert.True(gameTime >= mark + 100);
         Run("wait 1.1");
+        Assert.Equal(gameTime + 1, Timer.Instance.GameTime);
         Assert.Equal((mark + 86400).ToString(), Saver.GetUpdateTime());
         Assert.Equal(0, Saver.GetHouseOpenCount());
         Assert.Equal(0, Saver.GetGardenOpenCount());
