@@ -160,7 +160,7 @@ public class Host
         {
             MethodInfo m = c.GetType().GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)
                 .Where(x => x.Name == method && x.GetParameters().Count(p => !p.HasDefaultValue) <= args.Length && x.GetParameters().Length >= args.Length)
-                .FirstOrDefault() ?? Engine.FindMethod(c.GetType(), method);
+                .FirstOrDefault();
             if (m == null)
             {
                 continue;

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 
 // The host: starts the scene with the options given, then runs one command a line from standard input.
 var host = new Host(args);
@@ -9,5 +10,12 @@ while ((line = Console.ReadLine()) != null)
     {
         Console.WriteLine("> " + line.Trim());
     }
-    host.Run(line);
+    try
+    {
+        host.Run(line);
+    }
+    catch (Exception e) when (e is FormatException || e is ArgumentException || e is IndexOutOfRangeException || e is KeyNotFoundException || e is NullReferenceException)
+    {
+        Console.WriteLine("bad command: " + e.Message);
+    }
 }

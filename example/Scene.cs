@@ -12,7 +12,7 @@ using UnityEngine.UI;
 public static class Scene
 {
     /// <summary>The object at path under root, made with its missing parents.</summary>
-    public static Transform Node(Transform root, string path)
+    static Transform Node(Transform root, string path)
     {
         Transform t = root;
         foreach (string part in path.Split('/'))
