@@ -13,6 +13,14 @@ public class ShopHomeTests : HostTest
         Save("{\"Coin\":" + coins + ",\"Level\":" + level + ",\"FirstTime\":false,\"ItemList\":{" + items + "}}");
     }
 
+    // Starts from the save and opens the home page.
+    void OpenHome(string save)
+    {
+        Save(save);
+        Start();
+        Run("click StartPage/btn_start", "wait 1", "click PreparePage/btn_home", "wait 1");
+    }
+
     static Button Buy => Host.Find("ShopPage/Mainboard/btns/btn_buy").GetComponent<Button>();
 
     [Fact]
@@ -91,9 +99,7 @@ public class ShopHomeTests : HostTest
     [Fact]
     public void HousesAreUpgradedAndAFinishedOneUnlocksTheNext()
     {
-        Save("{\"Coin\":1000,\"Level\":3,\"FirstTime\":false,\"ItemList\":{\"0\":\"fruit\"}}");
-        Start();
-        Run("click StartPage/btn_start", "wait 1", "click PreparePage/btn_home", "wait 1");
+        OpenHome("{\"Coin\":1000,\"Level\":3,\"FirstTime\":false,\"ItemList\":{\"0\":\"fruit\"}}");
         Assert.Equal("0/3", Text("HomePage/Bar/text"));
         Assert.Equal("500", Text("HomePage/Buttons/btn_upgrade/text"));
         Run("click HomePage/Buttons/btn_upgrade");
@@ -128,9 +134,7 @@ public class ShopHomeTests : HostTest
     [Fact]
     public void TheLastHouseFinishesWithoutANextOne()
     {
-        Save("{\"Coin\":5000,\"Level\":3,\"FirstTime\":false,\"ItemList\":{\"0\":\"fruit\"},\"HouseList\":[100,100,100,5]}");
-        Start();
-        Run("click StartPage/btn_start", "wait 1", "click PreparePage/btn_home", "wait 1");
+        OpenHome("{\"Coin\":5000,\"Level\":3,\"FirstTime\":false,\"ItemList\":{\"0\":\"fruit\"},\"HouseList\":[100,100,100,5]}");
         Assert.Equal("1600", Text("HomePage/Buttons/btn_upgrade/text"));
         Run("click HomePage/Buttons/btn_upgrade");
         Assert.Equal(new List<int> { 100, 100, 100, 100 }, Saver.GetHouse());

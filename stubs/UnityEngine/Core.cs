@@ -275,7 +275,6 @@ namespace UnityEngine
         internal IEnumerator routine;
         internal double waitUntil;
         internal int lastFrame;
-        internal bool done;
     }
 
     public class MonoBehaviour : Behaviour
@@ -406,7 +405,7 @@ namespace UnityEngine
         static bool Live(MonoBehaviour mb) => mb.awoken && !mb.destroyed && mb.enabled && mb.gameObject.activeInHierarchy;
 
         /// <summary>The method of that name on the type or a base type, private ones included.</summary>
-        public static MethodInfo FindMethod(Type type, string name)
+        static MethodInfo FindMethod(Type type, string name)
         {
             if (!methods.TryGetValue((type, name), out MethodInfo m))
             {
@@ -633,7 +632,6 @@ namespace UnityEngine
             }
             if (!more)
             {
-                co.done = true;
                 coroutines.Remove(co);
             }
             else if (co.routine.Current is WaitForSeconds w)
@@ -646,7 +644,7 @@ namespace UnityEngine
         {
             foreach (Coroutine co in coroutines.ToList())
             {
-                if (co.done || !coroutines.Contains(co) || co.lastFrame == Time.frameCount)
+                if (!coroutines.Contains(co) || co.lastFrame == Time.frameCount)
                 {
                     continue;
                 }
