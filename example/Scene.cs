@@ -302,9 +302,10 @@ public static class Scene
         Engine.BeginLoad();
         RegisterPrefabs();
         Managers();
+        // Unity does not order Start between objects; the level starts before its player here.
+        GameObject level = Root("PromoLevel", typeof(PromoLevel));
         GameObject player = Root("Player", typeof(PromoPlayer));
         Add<Animator>(player.transform, "mesh");
-        GameObject level = Root("PromoLevel", typeof(PromoLevel));
         level.GetComponent<PromoLevel>().player = player.GetComponent<PromoPlayer>();
         Add<PromoGridManager>(level.transform, "GridManager");
     }

@@ -43,9 +43,11 @@ public class BaseUI : MonoBehaviour
     {
         t.gameObject.SetActive(true);       
         var canvasGroup = t.GetComponent<CanvasGroup>();
+        // Kills a running fade-out, as the overload above does.
+        canvasGroup.DOKill();
         canvasGroup.alpha = 0;
         // SetUpdate(true) runs on unscaled time, so these fades play while timeScale is 0. Unlike
-        // the overloads above, they do not kill earlier tweens or change input flags.
+        // the overloads above, they do not change input flags.
         canvasGroup.DOFade(1, duration).SetUpdate(true);
     }
 

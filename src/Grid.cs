@@ -158,6 +158,8 @@ public class Grid : MonoBehaviour
 
     private void SetDeco(string id)
     {
+        // Kills ClearDeco's shrink, whose end would hide this decoration.
+        DOTween.Kill(deco);
         isContainsDeco = true;
         deco.localScale = Vector3.zero;
         // The decoration pops in to a slight squash, then breathes between two squashed scales

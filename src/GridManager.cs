@@ -132,7 +132,7 @@ public class GridManager : Singleton<GridManager>
         int secondFlag = activeGridList.Count / 2;
         float tProgress = 0.2f;
         int dfgr = 0;
-        float dur = tProgress / secondFlag;
+        float dur = secondFlag > 0 ? tProgress / secondFlag : tProgress;
         for (int i = secondFlag; i >= 0; i--)
         {
             dfgr++;

@@ -130,7 +130,11 @@ public class Player : Singleton<Player>
 
         if (moviableGrid.Count <= 0)
         {
-            fsm.ChangeState(States.Wait);
+            // A pause or a hide during the slide keeps its state.
+            if (fsm.State == States.Moving)
+            {
+                fsm.ChangeState(States.Wait);
+            }
             PlayAnimation("hit");
             return;
         }
@@ -147,7 +151,8 @@ public class Player : Singleton<Player>
 
     public void Resume()
     {
-        fsm.ChangeState(States.Wait);
+        // A slide paused midway goes on as a move, so no swipe starts a second one.
+        fsm.ChangeState(moviableGrid != null && moviableGrid.Count > 0 ? States.Moving : States.Wait);
     }
 
     private void PlayAnimation(string id)

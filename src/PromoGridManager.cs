@@ -40,7 +40,7 @@ public class PromoGridManager : Singleton<PromoGridManager>
 				// nothing.
 				Vector3 pivot = new Vector3(j + padding * j,0,- ( i + padding * i));
 				temp.transform.localPosition = new Vector3(pivot.x - offsetX, 0, pivot.z + offsetZ);
-				temp.transform.SetParent(transform);
+				temp.transform.SetParent(transform, false);
 				Grid grid = temp.GetComponent<Grid>();
 				grid.Init(i,j);
 				grids.Add(grid);

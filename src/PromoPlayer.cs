@@ -37,9 +37,11 @@ public class PromoPlayer : Singleton<PromoPlayer>
         transform.position = grid.transform.position;
     }
 
-    void Start()
+    protected override void Awake()
     {
-        // Starts NonActive, so the M key does nothing until Show's pop-in completes.
+        base.Awake();
+        // Awake, so that PromoLevel.Start finds the mesh whatever the Start order. Starts
+        // NonActive, so the M key does nothing until Show's pop-in completes.
         fsm = StateMachine<States>.Initialize(this); 
         fsm.ChangeState(States.NonActive);
 

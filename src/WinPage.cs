@@ -61,6 +61,7 @@ public class WinPage : BaseUI
         // Kept so that OnFinishVideoAD can pay coins * 5 later.
         coins = totalItems;
 
+        btn_collect.gameObject.SetActive(true);
         btn_collect_ad.gameObject.SetActive(true);
         btn_next_level.gameObject.SetActive(true);
 

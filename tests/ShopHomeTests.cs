@@ -158,7 +158,10 @@ public class ShopHomeTests : HostTest
         Assert.Equal(1f, Sound.Instance.BgVolume);
         Assert.False(Shown("InGamePage/PanelPause"));
 
-        Run("click InGamePage/btn_pause", "click InGamePage/PanelPause/Mainboard/btn_sound");
+        // Paused again while the panel still fades out: the panel stays.
+        Run("click InGamePage/btn_pause", "click InGamePage/PanelPause/Mainboard/btn_resume", "click InGamePage/btn_pause", "wait 0.5");
+        Assert.True(Shown("InGamePage/PanelPause"));
+        Run("click InGamePage/PanelPause/Mainboard/btn_sound");
         Assert.Equal(0, Sound.Instance.EffectVolume);
         Assert.Equal(0, Sound.Instance.BgVolume);
         Assert.False(Saver.GetSoundState());
@@ -207,6 +210,10 @@ public class ShopHomeTests : HostTest
         Run("click WinPage/btn_next_level", "wait 1", "click PreparePage/btn_shop", "wait 1", "click ShopPage/ads", "wait 3");
         Assert.Equal(124, Saver.GetCoin());
         Assert.Equal("UNLOCK", Text("ShopPage/Mainboard/btns/btn_buy/text"));
+
+        // The next win shows the plain collect button again.
+        Run("click ShopPage/Mainboard/btn_close", "wait 1", "swipe right", "wait 1", "swipe down", "wait 3");
+        Assert.True(Shown("WinPage/btn_collect"));
     }
 
     [Theory]

@@ -106,8 +106,13 @@ namespace UnityEngine
         }
     }
 
-    public class AndroidJavaObject
+    public class AndroidJavaObject : IDisposable
     {
+        /// <summary>Frees nothing here: the activity is a host program, not a JNI reference.</summary>
+        public void Dispose()
+        {
+        }
+
         /// <summary>Every call that reached the activity, as "Method(args)".</summary>
         public static readonly List<string> Calls = new List<string>();
 
