@@ -205,11 +205,11 @@ public class Host
         if (promo)
         {
             PromoPlayer p = PromoPlayer.Instance;
-            AppendBoard(s, PromoGridManager.Instance.girdList, p.row, p.col, p.transform.Find("mesh").gameObject.activeSelf);
+            AppendBoard(s, PromoGridManager.Instance.gridList, p.row, p.col, p.transform.Find("mesh").gameObject.activeSelf);
         }
-        else if (GridManager.Instance.girdList != null)
+        else if (GridManager.Instance.gridList != null)
         {
-            AppendBoard(s, GridManager.Instance.girdList, Player.Instance.row, Player.Instance.col, Player.Instance.transform.Find("mesh").gameObject.activeSelf);
+            AppendBoard(s, GridManager.Instance.gridList, Player.Instance.row, Player.Instance.col, Player.Instance.transform.Find("mesh").gameObject.activeSelf);
         }
         GameObject canvas = Engine.Roots.FirstOrDefault(r => r.name == "Canvas");
         if (canvas != null)

@@ -100,7 +100,7 @@ public class Game : Singleton<Game>
         Analytics.LogEvent("collect_coins", multiple);
     }
 
-    public void LogComsumeCoin(int amount)
+    public void LogConsumeCoin(int amount)
     {
         Analytics.LogEvent("consume_coin", amount);
     }

@@ -8,7 +8,7 @@ using UnityEngine.UI;
 /// </summary>
 public class Grid : MonoBehaviour
 {
-    private string itmeID = "";
+    private string itemID = "";
 
     [SerializeField]
     private int row;
@@ -115,8 +115,8 @@ public class Grid : MonoBehaviour
         {
             levelMode = LevelMode.Normal;
         }
-        itmeID = _itemID;
-        string path = Consts.Path_Item_Model + itmeID;
+        itemID = _itemID;
+        string path = Consts.Path_Item_Model + itemID;
         item.GetComponent<MeshFilter>().mesh = Resources.Load(path, typeof(Mesh)) as Mesh;
         // Any earlier decoration is shrunk away before the new theme may place another.
         if (isContainsDeco == true)
@@ -129,10 +129,10 @@ public class Grid : MonoBehaviour
         DOVirtual.DelayedCall(delay, () =>
         {
             OnBump();
-            block.GetComponent<Renderer>().material = Resources.Load(Consts.Path_Material + "outer_" + itmeID, typeof(Material)) as Material;
+            block.GetComponent<Renderer>().material = Resources.Load(Consts.Path_Material + "outer_" + itemID, typeof(Material)) as Material;
             if (isActive == true)
             {
-                SetMat(itmeID);
+                SetMat(itemID);
             }
             else
             {
@@ -140,7 +140,7 @@ public class Grid : MonoBehaviour
                 // coin round.
                 if (Random.value > 0.85f && _itemID != "coin")
                 {
-                    SetDeco(itmeID);
+                    SetDeco(itemID);
                 }
             }
         });
@@ -148,7 +148,7 @@ public class Grid : MonoBehaviour
 
     private void SetMat(string id)
     {
-        mesh.material = Resources.Load(Consts.Path_Material + "c_" + itmeID, typeof(Material)) as Material;
+        mesh.material = Resources.Load(Consts.Path_Material + "c_" + itemID, typeof(Material)) as Material;
         // The start point has no item to collect, so it is lit as soon as it is themed.
         if (isStartPoint == true)
         {
@@ -231,7 +231,7 @@ public class Grid : MonoBehaviour
 
     public void LightGrid()
     {
-        mesh.material = Resources.Load(Consts.Path_Material + "c_" + itmeID + "_on", typeof(Material)) as Material;
+        mesh.material = Resources.Load(Consts.Path_Material + "c_" + itemID + "_on", typeof(Material)) as Material;
     }
 
     public void OnRemoveItem()
@@ -244,7 +244,7 @@ public class Grid : MonoBehaviour
                 LightGrid();
                 IsContainsItem = false;
                 item.gameObject.SetActive(false);
-                Singleton<VFXManager>.Instance.PlayVFX(itmeID, transform);
+                Singleton<VFXManager>.Instance.PlayVFX(itemID, transform);
                 Singleton<Sound>.Instance.PlayEffect("hit_0" + Random.Range(0, 4));
                 // Stops the sway loop so the rotation can be zeroed before the next showing.
                 DOTween.Kill(item);

@@ -11,7 +11,7 @@ public class GridManager : Singleton<GridManager>
 {
     public GameObject gridObject;
     [SerializeField]
-    public List<List<Grid>> girdList;
+    public List<List<Grid>> gridList;
     public List<Grid> activeGridList;
     private List<GameObject> borderList;
 
@@ -35,7 +35,7 @@ public class GridManager : Singleton<GridManager>
         offsetZ = (cellSize * row / 2f) - cellSize / 2f + padding;
 
         borderList = new List<GameObject>();
-        girdList = new List<List<Grid>>();
+        gridList = new List<List<Grid>>();
         //图形生成
         for (int i = 0; i < row; i++)
         {
@@ -54,14 +54,14 @@ public class GridManager : Singleton<GridManager>
                 // Every cell starts as a raised block until a level opens it.
                 temp.transform.Find("block").gameObject.SetActive(true);
             }
-            girdList.Add(gridline);
+            gridList.Add(gridline);
         }
         CreateBorder();
     }
 
     public List<Grid> GetGridInRow(int r)
     {
-        return (girdList[r]);
+        return (gridList[r]);
     }
 
     public Grid GetGrid(int r, int c)
@@ -74,7 +74,7 @@ public class GridManager : Singleton<GridManager>
         }
         else
         {
-            return girdList[r][c];
+            return gridList[r][c];
         }
     }
 
@@ -126,24 +126,24 @@ public class GridManager : Singleton<GridManager>
 
         Debug.Log("Total actived grid" + activeGridList.Count);
 
-        // Items pop in outward from the middle index in two runs. With 7 items, secondFlag = 3 and
+        // Items pop in outward from the middle index in two runs. With 7 items, half = 3 and
         // dur ≈ 0.067. Indices 3, 2, 1, 0 get delays from 0.067 to 0.267, and indices 4, 5, 6 get
         // 0.067 to 0.2.
-        int secondFlag = activeGridList.Count / 2;
+        int half = activeGridList.Count / 2;
         float tProgress = 0.2f;
-        int dfgr = 0;
-        float dur = secondFlag > 0 ? tProgress / secondFlag : tProgress;
-        for (int i = secondFlag; i >= 0; i--)
+        int count = 0;
+        float dur = half > 0 ? tProgress / half : tProgress;
+        for (int i = half; i >= 0; i--)
         {
-            dfgr++;
-            activeGridList[i].ShowObject(dfgr * dur);
+            count++;
+            activeGridList[i].ShowObject(count * dur);
         }
 
-        dfgr = 0;
-        for (int i = secondFlag + 1; i < activeGridList.Count; i++)
+        count = 0;
+        for (int i = half + 1; i < activeGridList.Count; i++)
         {
-            dfgr++;
-            activeGridList[i].ShowObject(dfgr * dur);
+            count++;
+            activeGridList[i].ShowObject(count * dur);
         }
 
 

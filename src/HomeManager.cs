@@ -19,10 +19,10 @@ public class HomeManager : Singleton<HomeManager>
     {
         Transform target = house_items.GetChild(id);
         // The authored scale is captured before zeroing so the pop-in tween grows back to it.
-        Vector3 originScal = target.localScale;
+        Vector3 originScale = target.localScale;
         target.gameObject.SetActive(true);
         target.localScale = Vector3.zero;
-        target.DOScale(originScal, 0.3f).SetEase(Ease.OutBack);
+        target.DOScale(originScale, 0.3f).SetEase(Ease.OutBack);
     }
 
     public void Show(int house_id, int current_item_id)

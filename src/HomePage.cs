@@ -123,7 +123,7 @@ public class HomePage : BaseUI
             Saver.SaveCoin(DataManager.Coin);
             EventManager.TriggerEvent("E_UpdateGolbalCoin");
             Singleton<Game>.Instance.LogHouseUseCoin(price);
-            Saver.SaveHouseUpgrdeCount(Saver.GetHouseUpgrdeCount() + 1);
+            Saver.SaveHouseUpgradeCount(Saver.GetHouseUpgradeCount() + 1);
             // Receives the progress before the increment, which is the index of the item being
             // added.
             Singleton<HomeManager>.Instance.Upgrade(house_progress);

@@ -88,13 +88,13 @@ public class LevelManager : Singleton<LevelManager>
 			Debug.Log(data);
 			ResetCamera(data.CameraScale);
 
-			// After the scan, maxRow/maxCol hold the lowest blocked row/column and minRow/minCol
+			// After the scan, minRow/minCol hold the lowest blocked row/column and maxRow/maxCol
 			// the highest.
-			int maxRow = Consts.Row;
-			int minRow = 0;
+			int minRow = Consts.Row;
+			int maxRow = 0;
 
-			int maxCol = Consts.Col;
-			int minCol = 0;
+			int minCol = Consts.Col;
+			int maxCol = 0;
 
 			for (int r = 0; r < Consts.Row; r++)
 			{
@@ -103,21 +103,21 @@ public class LevelManager : Singleton<LevelManager>
 					// Map is indexed [column, row]. A 1 marks a block cell.
 					if (data.Map[c, r] == 1)
 					{
-						if (r < maxRow)
-						{
-							maxRow = r;
-						}
-						if (r > minRow)
+						if (r < minRow)
 						{
 							minRow = r;
 						}
-						if (c < maxCol)
+						if (r > maxRow)
 						{
-							maxCol = c;
+							maxRow = r;
 						}
-						if (c > minCol)
+						if (c < minCol)
 						{
 							minCol = c;
+						}
+						if (c > maxCol)
+						{
+							maxCol = c;
 						}
 
 						Grid grid = GridManager.Instance.GetGrid(r, c);
@@ -128,9 +128,9 @@ public class LevelManager : Singleton<LevelManager>
 			}
 
 			//Init Grid
-			for (int r = maxRow; r <= minRow; r++)
+			for (int r = minRow; r <= maxRow; r++)
 			{
-				for (int c = maxCol; c <= minCol; c++)
+				for (int c = minCol; c <= maxCol; c++)
 				{
 					Grid grid = GridManager.Instance.GetGrid(r, c);
 					// Only cells inside the blocked bounding box can hold items.
@@ -145,7 +145,7 @@ public class LevelManager : Singleton<LevelManager>
 			totalItems = 0;
 			currentItems = 0;
 
-			float time = GridManager.Instance.ShowActiveGrids(maxRow, minRow,maxCol,minCol);
+			float time = GridManager.Instance.ShowActiveGrids(minRow, maxRow,minCol,maxCol);
 
 			//choose theme randomly
 			Dictionary<int, string> collections = Saver.GetItem();

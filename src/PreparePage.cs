@@ -72,10 +72,10 @@ public class PreparePage : BaseUI
     /// </summary>
     private void CheckPip()
     {
-        Dictionary<int,string> equipedItems = Saver.GetItem();
-        Debug.Log(equipedItems.Count);
+        Dictionary<int,string> ownedItems = Saver.GetItem();
+        Debug.Log(ownedItems.Count);
         Debug.Log(Singleton<Game>.Instance.itemList.Count);
-        if (equipedItems.Count >= Singleton<Game>.Instance.itemList.Count)
+        if (ownedItems.Count >= Singleton<Game>.Instance.itemList.Count)
         {
             btn_shop.Find("pip").gameObject.SetActive(false);
             return;

@@ -17,7 +17,7 @@ public class PromoGridManager : Singleton<PromoGridManager>
 	public GameObject gridObject;
 
 	[SerializeField]
-	public List<List<Grid>> girdList;
+	public List<List<Grid>> gridList;
 	public List<Grid> activeGridList;
 
 	public void Init()
@@ -29,7 +29,7 @@ public class PromoGridManager : Singleton<PromoGridManager>
 		// -3.5.
 		offsetX = (float)(cellSize * col / 2f - cellSize / 2f) + padding;
 		offsetZ = (float)(cellSize * row / 2f - cellSize / 2f) + padding;
-		girdList = new List<List<Grid>>();
+		gridList = new List<List<Grid>>();
 		for(int i = 0;i < row;i++)
 		{
 			List<Grid> grids = new List<Grid>();
@@ -54,13 +54,13 @@ public class PromoGridManager : Singleton<PromoGridManager>
 
 				temp.transform.Find("block").gameObject.SetActive(true);
 			}
-			girdList.Add(grids);
+			gridList.Add(grids);
 		}
 	}
 
 	public List<Grid> GetGridInRow(int r)
 	{
-		return girdList[r];
+		return gridList[r];
 	}
 
 	public Grid GetGrid(int r, int c)
@@ -72,7 +72,7 @@ public class PromoGridManager : Singleton<PromoGridManager>
 		}
 		else
 		{
-			return girdList[r][c];
+			return gridList[r][c];
 
 		}
 	}

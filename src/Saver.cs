@@ -111,7 +111,7 @@ public static class Saver
         return isFirst;
     }
 
-    public static int GetHouseUpgrdeCount()
+    public static int GetHouseUpgradeCount()
     {
         if (ES3.KeyExists("HouseUpgrdeCount"))
         {
@@ -123,7 +123,7 @@ public static class Saver
         }
     }
 
-    public static void SaveHouseUpgrdeCount(int count)
+    public static void SaveHouseUpgradeCount(int count)
     {
         ES3.Save<int>("HouseUpgrdeCount", count);
     }

@@ -88,10 +88,10 @@ public class ShopPage : BaseUI
         Singleton<ItemCamera>.Instance.Show();
         this.gameObject.SetActive(true);
         this.CheckPrice();
-        Dictionary<int, string> equipedItems = Saver.GetItem();
+        Dictionary<int, string> ownedItems = Saver.GetItem();
         for (int i = 0; i < container.childCount; i++)
         {
-            if (equipedItems.ContainsKey(i))
+            if (ownedItems.ContainsKey(i))
             {
                 Debug.Log("own:" + i);
 
@@ -101,7 +101,7 @@ public class ShopPage : BaseUI
         }
 
         // Opens page 0 until 9 items are owned, then page 1.
-        if(equipedItems.Count < 9) {
+        if(ownedItems.Count < 9) {
             OnTab(0);
         }else{
             OnTab(1);
@@ -140,8 +140,8 @@ public class ShopPage : BaseUI
     /// </summary>
     public void UnlockByOrder()
     {
-        Dictionary<int, string> equipedItems = Saver.GetItem();
-        int unlockCount = equipedItems.Count;
+        Dictionary<int, string> ownedItems = Saver.GetItem();
+        int unlockCount = ownedItems.Count;
 
         Unlock(unlockCount, false);
     }
@@ -192,12 +192,12 @@ public class ShopPage : BaseUI
         mainboard.Find("btn_close").gameObject.SetActive(false);
         List<ItemDataBase> itemList = Singleton<Game>.Instance.itemList;
         Dictionary<int,string> items = new Dictionary<int,string>();
-        Dictionary<int, string> equipedItems = new Dictionary<int, string>();
+        Dictionary<int, string> ownedItems = new Dictionary<int, string>();
 
-        equipedItems = Saver.GetItem();
+        ownedItems = Saver.GetItem();
         foreach (ItemDataBase item in itemList)
         {
-            if (!equipedItems.ContainsKey(item.ID))
+            if (!ownedItems.ContainsKey(item.ID))
             {
                 items.Add(item.ID, item.name);
             }
@@ -339,7 +339,7 @@ public class ShopPage : BaseUI
         DataManager.Coin = playerCoin;
         EventManager.TriggerEvent("E_UpdateGolbalCoin");
 
-        Singleton<Game>.Instance.LogComsumeCoin(price);
+        Singleton<Game>.Instance.LogConsumeCoin(price);
     }
 
 #region  TAB
@@ -349,11 +349,11 @@ public class ShopPage : BaseUI
         currentPage = tabID;
         Singleton<ItemCamera>.Instance.UpdateItems(tabID);
 
-        Dictionary<int, string> equipedItems = Saver.GetItem();
+        Dictionary<int, string> ownedItems = Saver.GetItem();
 
         // For example, 12 owned gives page 1 its first 3 slots. On page 0 the count is 12, so all
         // 9 show.
-        int showCount = equipedItems.Count - 9*tabID;
+        int showCount = ownedItems.Count - 9*tabID;
         for (int i = 0; i < container.childCount; i++)
         {
             if (i < showCount)

@@ -12,7 +12,7 @@ public class Timer : Singleton<Timer>
     //游戏当前时间
     private long m_GameTime;
 
-    private long tpmeUpdateTime;
+    private long updateTime;
 
     private bool m_IsBackstage = false; //是否在后台
 
@@ -51,7 +51,7 @@ public class Timer : Singleton<Timer>
     {
         base.Awake();
         // Throws if the saved update time is not a number.
-        tpmeUpdateTime = long.Parse(Saver.GetUpdateTime());
+        updateTime = long.Parse(Saver.GetUpdateTime());
         StartCoroutine(RegisterTime());
     }
 
@@ -66,21 +66,21 @@ public class Timer : Singleton<Timer>
             // Adds one per real second. WaitForSeconds uses scaled time, so timeScale changes the
             // rate.
             m_GameTime++;
-            if(m_GameTime >= tpmeUpdateTime) 
+            if(m_GameTime >= updateTime) 
             {
                 // Moves the reset mark past the current time in whole days. At 2.5 days past, day
                 // = 2, and the mark moves 3 days on, ending half a day ahead. The daily counters
                 // clear once per crossing.
-                var day = (m_GameTime - tpmeUpdateTime) / 24 / 3600;
-                tpmeUpdateTime += 3600 * 24 * (day + 1);
-                Saver.SetUpdateTime(tpmeUpdateTime.ToString());
+                var day = (m_GameTime - updateTime) / 24 / 3600;
+                updateTime += 3600 * 24 * (day + 1);
+                Saver.SetUpdateTime(updateTime.ToString());
                 Saver.SetFirstShare(0);
                 Saver.SaveGardenOpenCount(0);
                 Saver.SaveHouseOpenCount(0);
                 if(Saver.IsFirstTimeLogin())
                 {
                     PlayerPrefs.SetString("IsFirstTimeLogin",m_GameTime.ToString());
-                    PlayerPrefs.SetString("GiftCanGetTime",tpmeUpdateTime.ToString());
+                    PlayerPrefs.SetString("GiftCanGetTime",updateTime.ToString());
 
                 }
             }
@@ -94,9 +94,9 @@ public class Timer : Singleton<Timer>
     /// <summary>
     /// Unity passes true when the app is paused, so true here means leaving.
     /// </summary>
-    void OnApplicationPause(bool focus)
+    void OnApplicationPause(bool pause)
     {  
-        if(focus)
+        if(pause)
         { 
             Debug.Log("-------离开游戏   :");
             //记录日志

@@ -338,15 +338,15 @@ public class UI : Singleton<UI>
         }
     }
 
-    int num = 0;
+    int closeBannerCount = 0;
     /// <summary>
-    /// num only grows: the first close hides the banner for 60 ticks and the second for 120. From
-    /// the third on it closes the banner and stops both timers.
+    /// closeBannerCount only grows: the first close hides the banner for 60 ticks and the second for
+    /// 120. From the third on it closes the banner and stops both timers.
     /// </summary>
     public void PlayerCloseBanner()
     {
-        num++;
-        switch (num)
+        closeBannerCount++;
+        switch (closeBannerCount)
         {
             case 1:
                 withTime = 60;

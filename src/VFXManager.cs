@@ -38,7 +38,7 @@ public class VFXManager : Singleton<VFXManager>
         vfx.transform.SetParent(uiCanvas);
         vfx.transform.localPosition = Vector2.zero;
 
-        float targeDelay = 0f;
+        float delay = 0f;
         Vector2 pos = target.transform.position;
         Transform coinHolder = vfx.transform;
 
@@ -53,8 +53,8 @@ public class VFXManager : Singleton<VFXManager>
             Transform icon = coinHolder.GetChild(i);
             icon.gameObject.SetActive(true);
             // The stagger means the first icon starts at 0.1 s.
-            targeDelay += 0.1f;
-            icon.DOMove(pos, 1).SetEase(Ease.InSine).SetDelay(targeDelay).OnComplete(() =>
+            delay += 0.1f;
+            icon.DOMove(pos, 1).SetEase(Ease.InSine).SetDelay(delay).OnComplete(() =>
             {
                 icon.gameObject.SetActive(false);
                 icon.localPosition = Vector2.zero;

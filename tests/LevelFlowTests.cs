@@ -12,8 +12,8 @@ public class LevelFlowTests : HostTest
         Start();
         Assert.True(Shown("StartPage/btn_start"));
         Assert.False(Shown("PreparePage"));
-        Assert.Equal(Consts.Row, GridManager.Instance.girdList.Count);
-        Assert.All(GridManager.Instance.girdList, row => Assert.Equal(Consts.Col, row.Count));
+        Assert.Equal(Consts.Row, GridManager.Instance.gridList.Count);
+        Assert.All(GridManager.Instance.gridList, row => Assert.Equal(Consts.Col, row.Count));
     }
 
     [Fact]
