@@ -39,7 +39,7 @@ public enum EMLoginState
     exitgame
 }
 
-// English first: pages test (int)language == 0 for the English branch.
+// English first, so English is the default.
 public enum Language
 {
     English,

@@ -12,8 +12,8 @@ public class InGamePage : BaseUI
     {
         FadeInCanvasGroup(0.3f);
 		
-		// When language is 0, the Android free-coin check below is skipped.
-		if((int)Singleton<Localization>.Instance.language == 0)
+		// In English, the Android free-coin check below is skipped.
+		if(Singleton<Localization>.Instance.language == Language.English)
         {
 			return;
 		}
@@ -112,11 +112,11 @@ public class InGamePage : BaseUI
         Singleton<Game>.Instance.PauseGame();
         FadeInCanvasGroup(panelPause, 0.3f);
 		
-		if((int)Singleton<Localization>.Instance.language == 0)
+		if(Singleton<Localization>.Instance.language == Language.English)
         {
 			return;
 		}
-        // The interstitial request is skipped when language is 0.
+        // The interstitial request is skipped in English.
         Saver.CallJavaScripts("ShowInterstitial", "setting");
     }
 
@@ -133,7 +133,7 @@ public class InGamePage : BaseUI
     }
 
     private void Update() {
-        if((int)Singleton<Localization>.Instance.language == 0)
+        if(Singleton<Localization>.Instance.language == Language.English)
         {
             return;
         }

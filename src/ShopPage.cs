@@ -49,7 +49,7 @@ public class ShopPage : BaseUI
 
     public void Show()
     {   
-        if ((int)Singleton<Localization>.Instance.language == 0)
+        if (Singleton<Localization>.Instance.language == Language.English)
         {
             Singleton<Game>.Instance.ADExposureFreeCoin();
 
@@ -420,7 +420,7 @@ public class ShopPage : BaseUI
     }
 
     private void  Update() {
-        if((int)Singleton<Localization>.Instance.language == 0)
+        if(Singleton<Localization>.Instance.language == Language.English)
         {
             return;
         }
