@@ -18,6 +18,6 @@ public static class DataManager
         var houseList = Saver.GetHouse();
         // Needs at least one saved house. With 3 houses and a last value of 2: 600 + 200 + 300 =
         // 1100.
-        return houseList.Count * 200 + houseList[houseList.Count - 1] * 100 + 300; ;
+        return houseList.Count * 200 + houseList[houseList.Count - 1] * 100 + 300;
     }
 }

@@ -61,7 +61,7 @@ public class GridManager : Singleton<GridManager>
 
     public List<Grid> GetGridInRow(int r)
     {
-        return (gridList[r]);
+        return gridList[r];
     }
 
     public Grid GetGrid(int r, int c)
@@ -99,8 +99,7 @@ public class GridManager : Singleton<GridManager>
 
     private void SetSingleGridTheme(float delay, int r, int c, string itemID)
     {
-        string id = itemID;
-        GetGrid(r, c).SetTheme(delay, id);
+        GetGrid(r, c).SetTheme(delay, itemID);
     }
 
     /*

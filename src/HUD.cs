@@ -19,7 +19,7 @@ public class HUD : MonoBehaviour
     {
         this.health.text = currentHP.ToString();
         // For example, 30 of 120 HP gives a fill of 0.25.
-        this.fill.fillAmount = (float)currentHP / (float)maxHP;
+        this.fill.fillAmount = (float)currentHP / maxHP;
     }
 
     public void FloatingNumber(int damageAmount)
@@ -32,7 +32,7 @@ public class HUD : MonoBehaviour
         hud_damageNum.transform.localPosition = new Vector2(0,0);
         hud_damageNum.transform.DOLocalMoveY(2f, 0.5f).SetEase(Ease.OutSine).OnComplete(()=>this.EndFloatingText(hud_damageNum));
         // From() runs the tween from zero scale to the prefab's scale, a 0.3s pop.
-        hud_damageNum.transform.DOScale((Vector3)new Vector2(0, 0), 0.3f).From().SetEase(Ease.OutBack);
+        hud_damageNum.transform.DOScale(new Vector2(0, 0), 0.3f).From().SetEase(Ease.OutBack);
     }
 
     private void EndFloatingText(GameObject go)

@@ -52,7 +52,6 @@ public class HomePage : BaseUI
         FadeInCanvasGroup(0.3f);
        
 
-        House = new List<int>();
         House = Saver.GetHouse();
         // An empty save starts house 0 at progress 0 and saves it right away, so the next Show
         // takes the else branch.
@@ -184,7 +183,7 @@ public class HomePage : BaseUI
         }else{
             text_coin.text = DataManager.GetHousePrice().ToString();
             text_bar.text = house_progress.ToString() + "/" + max_progress.ToString();
-            bar.fillAmount = (float)house_progress / (float)max_progress ;
+            bar.fillAmount = (float)house_progress / max_progress ;
         }
 
     }
@@ -192,7 +191,7 @@ public class HomePage : BaseUI
     public void Refresh(int progress,int max)
     {
         text_bar.text = progress.ToString() + "/" + max.ToString();
-        bar.fillAmount = (float)progress / (float)max ;
+        bar.fillAmount = (float)progress / max ;
     }
     
     public void Back()

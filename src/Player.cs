@@ -85,7 +85,6 @@ public class Player : Singleton<Player>
     #endregion
     private void Move(Direction dir)
     {
-        moviableGrid = new List<Grid>();
         // Cells are ordered nearest first, and the start cell is not included. An empty list means
         // the neighbour blocks, so the creature only turns and plays hit.
         moviableGrid = GridManager.Instance.GetMovableGrids(dir,row,col);

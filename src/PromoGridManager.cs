@@ -27,8 +27,8 @@ public class PromoGridManager : Singleton<PromoGridManager>
 		// Centring offset. With col = 100, offsetX = 50 - 0.5 = 49.5, so column 0 sits at x =
 		// -49.5 and column 99 at x = 49.5. With row = 8, row 0 sits at z = 3.5 and row 7 at z =
 		// -3.5.
-		offsetX = (float)(cellSize * col / 2f - cellSize / 2f) + padding;
-		offsetZ = (float)(cellSize * row / 2f - cellSize / 2f) + padding;
+		offsetX = (cellSize * col / 2f - cellSize / 2f) + padding;
+		offsetZ = (cellSize * row / 2f - cellSize / 2f) + padding;
 		gridList = new List<List<Grid>>();
 		for(int i = 0;i < row;i++)
 		{
@@ -131,9 +131,8 @@ public class PromoGridManager : Singleton<PromoGridManager>
 
 	private void SetSingleGridTheme(float delay,int r,int c,string itemID)
 	{
-		string index = itemID;
 		Grid grid = GetGrid(r,c);
-		grid.SetTheme(delay,index);
+		grid.SetTheme(delay,itemID);
 	}
 
 	#region show  game

@@ -72,7 +72,6 @@ public class PromoPlayer : Singleton<PromoPlayer>
     #endregion
     private void Move(Direction dir)
     {
-        moviableGrid = new List<Grid>();
         // Nearest cell first. An empty list means the next cell blocks, so the creature only turns
         // and plays hit.
         moviableGrid = PromoGridManager.Instance.GetMovableGrids(dir,row,col);

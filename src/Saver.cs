@@ -165,7 +165,7 @@ public static class Saver
     public static int GetNowTime()
     {
         // Whole seconds since the Unix epoch, in UTC.
-        return int.Parse(System.Convert.ToInt64((System.DateTime.UtcNow - new System.DateTime(1970, 1, 1, 0, 0, 0, 0)).TotalSeconds).ToString());
+        return System.Convert.ToInt32((System.DateTime.UtcNow - new System.DateTime(1970, 1, 1, 0, 0, 0, 0)).TotalSeconds);
     }
 
     public static string GetUpdateTime()

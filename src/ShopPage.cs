@@ -192,9 +192,8 @@ public class ShopPage : BaseUI
         mainboard.Find("btn_close").gameObject.SetActive(false);
         List<ItemDataBase> itemList = Singleton<Game>.Instance.itemList;
         Dictionary<int,string> items = new Dictionary<int,string>();
-        Dictionary<int, string> ownedItems = new Dictionary<int, string>();
 
-        ownedItems = Saver.GetItem();
+        Dictionary<int, string> ownedItems = Saver.GetItem();
         foreach (ItemDataBase item in itemList)
         {
             if (!ownedItems.ContainsKey(item.ID))
@@ -228,7 +227,7 @@ public class ShopPage : BaseUI
     /// Each step moves the highlight to a random remaining slot other than the current one. The
     /// slot it stops on is the one unlocked.
     /// </summary>
-    private void Flash(List<int> remainingID,int _flashTimes)
+    private void Flash(List<int> remainingID,int flashTimes)
     {
         slot_flash.gameObject.SetActive(true);
         List<int> temp = new List<int>();
@@ -241,8 +240,6 @@ public class ShopPage : BaseUI
         currentID = id2;
         slot_flash.transform.localPosition = slotList[GetSlotID(id2)].transform.localPosition;
 
-        int flashTimes = _flashTimes;
- 
         // Called with 10, this makes 9 steps 0.2s apart with a "select" sound. The 10th waits
         // 0.5s, then unlocks currentID.
         if (--flashTimes <= 0)

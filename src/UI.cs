@@ -130,7 +130,7 @@ public class UI : Singleton<UI>
         {
             case "E_UpdateProgress":
                 // For example, 3 of 12 items gives a fill of 0.25 and the text "3/12".
-                progressBar.fillAmount = ((float) e.CurrentItems / (float) e.TotalItems);
+                progressBar.fillAmount = (float) e.CurrentItems / e.TotalItems;
                 progressText.text = e.CurrentItems + "/" + e.TotalItems;
                 break;
             case "E_UpdateLevel":

@@ -33,8 +33,7 @@ public class VFXManager : Singleton<VFXManager>
 
     public void PlayUIMovingVFX(string id,Transform target,Transform uiCanvas,int amount)
     {
-        GameObject vfx = null;
-        vfx = (Instantiate(Resources.Load(Consts.Path_Vfx + id + "_vfx"), Vector3.zero, Quaternion.identity)) as GameObject;
+        GameObject vfx = (Instantiate(Resources.Load(Consts.Path_Vfx + id + "_vfx"), Vector3.zero, Quaternion.identity)) as GameObject;
         vfx.transform.SetParent(uiCanvas);
         vfx.transform.localPosition = Vector2.zero;
 
