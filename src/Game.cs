@@ -123,14 +123,16 @@ public class Game : Singleton<Game>
     // The day's opens are counted in Saver; Timer clears them each day.
     public void LogOpenHouse()
     {
-        Saver.SaveHouseOpenCount(Saver.GetHouseOpenCount() + 1);
-        Analytics.LogEvent("open_house", Saver.GetHouseOpenCount());
+        int count = Saver.GetHouseOpenCount() + 1;
+        Saver.SaveHouseOpenCount(count);
+        Analytics.LogEvent("open_house", count);
     }
 
     public void LogOpenGarden()
     {
-        Saver.SaveGardenOpenCount(Saver.GetGardenOpenCount() + 1);
-        Analytics.LogEvent("open_garden", Saver.GetGardenOpenCount());
+        int count = Saver.GetGardenOpenCount() + 1;
+        Saver.SaveGardenOpenCount(count);
+        Analytics.LogEvent("open_garden", count);
     }
 
     public void UmengStartLevel(int level)
