@@ -242,10 +242,11 @@ public class Host
         {
             return;
         }
-        Component text = t.GetComponent<TMP_Text>();
-        if (text != null || t.GetComponent<Text>() != null)
+        TMP_Text tmpText = t.GetComponent<TMP_Text>();
+        Text text = t.GetComponent<Text>();
+        if (tmpText != null || text != null)
         {
-            s.AppendLine(path + " = \"" + (text != null ? ((TMP_Text)text).text : t.GetComponent<Text>().text) + "\"");
+            s.AppendLine(path + " = \"" + (tmpText != null ? tmpText.text : text.text) + "\"");
         }
         Button button = t.GetComponent<Button>();
         if (button != null)

@@ -79,8 +79,7 @@ public static class Scene
         cam.GetComponent<Camera>().fieldOfView = 56;
         Add<Renderer>(cam.transform, "bg").gameObject.AddComponent<ScrollingUV>();
 
-        GameObject game = Root("Game", typeof(EventManager), typeof(Sound), typeof(VFXManager));
-        return game;
+        return Root("Game", typeof(EventManager), typeof(Sound), typeof(VFXManager));
     }
 
     static void RegisterPrefabs()
